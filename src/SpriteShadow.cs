@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Follows the target with an offset and hides itself when the target is inactive. When target is
+/// null, it keeps its last state.
+/// </summary>
+[RequireComponent(typeof(SpriteRenderer))]
+public class SpriteShadow : MonoBehaviour
+{
+    public Transform target;
+    public Vector3 offset;
+    private SpriteRenderer spriteRenderer;
+
+    void Start()
+    {
+        spriteRenderer = GetComponent<SpriteRenderer>();
+
+        // Called once so the shadow is placed before the first frame.
+        LateUpdate();
+    }
+
+    void LateUpdate()
+    {
+        if (target != null)
+        {
+            bool ballActive = target.gameObject.activeInHierarchy;
+
+            if (ballActive)
+            {
+                var position = target.position + offset;
+                var rotation = target.rotation;
+
+                transform.position = position;
+                transform.rotation = rotation;
+            }
+
+            spriteRenderer.enabled = ballActive;
+        }
+    }
+}
