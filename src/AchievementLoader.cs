@@ -88,7 +88,7 @@ public class AchievementLoader
 
             if(!remote.completed)
             {   
-                if(achievement.Progress >= 100)
+                if(achievement.GetProgress() >= 100)
                 {
                     remote.percentCompleted = 100;
                     Social.ReportProgress(achievement.Id, 100,
@@ -128,7 +128,7 @@ public class AchievementLoader
                 });
             });
             #else
-            Social.ReportProgress(achievement.Id, achievement.Progress, 
+            Social.ReportProgress(achievement.Id, achievement.GetProgress(), 
                 delegate(bool success)
                 {
                     if(success)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using U3D.Threading.Tasks;
-using Stores.DataStructures;
 using l10n;
 
 public class GameSession : ScriptableObject
@@ -15,5 +13,5 @@ public class GameSession : ScriptableObject
 	/// </summary>
 	public bool recorded = false;
 
-	public int attemptNumber = 1;
+	public int attemptNumber = 0;
 }

@@ -78,10 +78,12 @@ public class GetupScreenController : MonoBehaviour
 	
 	public void ShowLeaderboard()
 	{
+        GameSessionController.Instance.ShowLeaderboard();
     }
 	
 	public void ShowShop()
 	{
+        GameController.Instance.ReplaceTopScene("Shop");
     }
 
 	public void ShareVideo()

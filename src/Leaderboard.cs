@@ -23,7 +23,7 @@ public class Leaderboard
 	/// <summary>
 	/// If the user is not authenticated, the score is dropped and the callback is never invoked.
 	/// </summary>
-	public void Report(long score, System.Action<bool> callback)
+	public void Report(long score, System.Action<bool> callback = null)
 	{
 		if (Social.localUser.authenticated) {
 			Social.ReportScore(score, id, callback);

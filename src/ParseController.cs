@@ -2,17 +2,13 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Parse;
-using FyberPlugin;
 using Facebook;
 using Facebook.Unity;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using plm.cocos.api;
-using UnityEngine.Purchasing;
 using l10n;
-using SA.IOSNative.GameKit;
 
 public class ParseController : MonoBehaviour
 {

@@ -206,13 +206,14 @@ public class PlayerController : MonoBehaviour
         var obj = col.gameObject;
         var layer = obj.layer;
         // Enemy contact destroys the enemy, and the effect is spawned midway between the two
-        // objects. This branch never sets isDead, unlike the obstacle branch.
+        // objects.
         if(layer == LayerMask.NameToLayer("Enemies"))
         {
             var point = Vector3.Lerp(transform.position, col.transform.position, 0.5f);
             GameObject effect = Instantiate(deathEffect, point, Quaternion.identity) as GameObject;
             effect.GetComponent<LayerOrderSetter>().SetSortingOrder(100);
             gameObject.SetActive(false);
+            isDead = true;
             Destroy(col.gameObject);
 
             GameObject.Instantiate(playerDeathSfx);

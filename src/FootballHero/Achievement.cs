@@ -17,6 +17,9 @@ namespace FootballHero
 		[SerializeField]
 		private PlatformIDs ids;
 
+		[NonSerialized]
+		public bool synced;
+
 		[SerializeField]
 		private int enemiesKilled;
 		[SerializeField]

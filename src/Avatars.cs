@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using Facebook.Unity;
+using UnityEngine;
+
+/// <summary>
+/// Persistent singleton holding Facebook profile pictures by Facebook id: the user's own and, in
+/// links, the ids of the friends whose pictures were loaded.
+/// </summary>
+public class Avatars : MonoBehaviour
+{
+	public static Avatars Instance;
+
+	public string[] links = new string[0];
+
+	private readonly Dictionary<string, Texture2D> pictures = new Dictionary<string, Texture2D>();
+
+	void Awake()
+	{
+		if (Instance == null) {
+			Instance = this;
+			DontDestroyOnLoad (gameObject);
+		} else {
+			Destroy (gameObject);
+		}
+	}
+
+	public void Load(string[] ids)
+	{
+		links = ids;
+
+		for (int i = 0; i < ids.Length; i++) {
+			LoadUserImage (ids[i], null);
+		}
+	}
+
+	/// <summary>
+	/// done gets the picture, or null when Facebook has none for that id.
+	/// </summary>
+	public void LoadUserImage(string facebookID, Action<Texture2D> done)
+	{
+		FB.API ("/" + facebookID + "/picture?type=square", HttpMethod.GET, delegate (IGraphResult result) {
+			if (result.Texture != null) {
+				pictures[facebookID] = result.Texture;
+			}
+			if (done != null) {
+				done (result.Texture);
+			}
+		});
+	}
+}
