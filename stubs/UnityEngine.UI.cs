@@ -25,7 +25,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-    public class Text : MonoBehaviour { public string text = ""; }
+    public class Text : MonoBehaviour { public string text = ""; public Color color = Color.white; }
     public class Image : MonoBehaviour { public float fillAmount = 1f; }
 
     public class Button : MonoBehaviour

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// The start: it does the engine's part. It loads the Game scene, then reads one command a line
+    /// (wait SECONDS | down X Y | drag X Y | up X Y | click BUTTON | back | pause | resume) and prints
+    /// what the screen shows after each.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            Start();
+            Console.WriteLine(Screen());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                Console.WriteLine(Run(line));
+            }
+        }
+
+        public static void Start()
+        {
+            Scenes.Setup();
+            Engine.Do(() => GameController.Instance.ReplaceTopScene("Game"));
+            Engine.Run(2 * Engine.FrameTime);
+        }
+
+        /// <summary>Carries out one command and returns what the screen then shows.</summary>
+        public static string Run(string command)
+        {
+            var words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);
+            switch (words[0])
+            {
+                case "wait": Engine.Run(number(1)); break;
+                case "down": Touch<IPointerDownHandler>(h => h.OnPointerDown(Pointer(number(1), number(2)))); break;
+                case "drag": Touch<IDragHandler>(h => h.OnDrag(Pointer(number(1), number(2)))); break;
+                case "up": Touch<IPointerUpHandler>(h => h.OnPointerUp(Pointer(number(1), number(2)))); break;
+                case "click":
+                    var button = Engine.Live.OfType<Button>().FirstOrDefault(b => b.name == words[1] && b.gameObject.activeInHierarchy && b.interactable);
+                    if (button == null) Debug.Log("No button " + words[1] + " to click");
+                    else Engine.Do(() => button.onClick.Invoke());
+                    Engine.Step();
+                    break;
+                case "back": Engine.Press(KeyCode.Escape); Engine.Step(); break;
+                case "pause": Engine.Broadcast("OnApplicationPause", true); Engine.Step(); break;
+                case "resume": Engine.Broadcast("OnApplicationPause", false); Engine.Step(); break;
+                default: Debug.Log("Unknown command: " + command); break;
+            }
+            return Screen();
+        }
+
+        static PointerEventData Pointer(float x, float y) { return new PointerEventData { position = new Vector2(x, y) }; }
+
+        static void Touch<T>(Action<T> send)
+        {
+            foreach (var handler in Engine.Live.Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToList()) Engine.Do(() => send(handler));
+            Engine.Step();
+        }
+
+        /// <summary>The view on top, the visible labels and buttons, and what was logged.</summary>
+        public static string Screen()
+        {
+            var ui = GameObject.Find("/UI");
+            var stack = ui == null ? null : ui.GetComponent<ViewStack>();
+            var view = stack != null && stack.Top != null ? stack.Top.name
+                : ui == null ? "-" : string.Join(", ", Enumerable.Range(0, ui.transform.childCount).Select(i => ui.transform.GetChild(i).gameObject)
+                    .Where(g => g.activeSelf && g.GetComponent<Button>() == null && g.GetComponent<Text>() == null && g.GetComponent<GameFieldTouchArea>() == null).Select(g => g.name));
+            var visible = Engine.Live.Where(c => c.gameObject.activeInHierarchy && ui != null && Engine.Root(c.gameObject) == ui).ToList();
+            var lines = new List<string>
+            {
+                string.Format(CultureInfo.InvariantCulture, "[{0:0.00} s] view: {1}", Time.time, view),
+                "labels: " + string.Join(" | ", visible.OfType<Text>().Where(t => t.text.Length > 0).Select(t => t.name + " " + t.text)),
+                "buttons: " + string.Join(", ", visible.OfType<Button>().Where(b => b.interactable).Select(b => b.name)),
+            };
+            lines.AddRange(Engine.TakeLog().Select(l => "  log: " + l));
+            return string.Join(Environment.NewLine, lines);
+        }
+    }
+}
