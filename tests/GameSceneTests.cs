@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameSceneTests
+{
+    static void Invulnerable()
+    {
+        Engine.Do(() => Game.Player.gameObject.AddComponent<UnstopableCollisionHandler>().Duration = 1000f);
+    }
+
+    [Fact]
+    public void J1_HintShowsScores_FirstTouchStartsPlay_MetersCountOnlyWhilePlaying()
+    {
+        Game.Start();
+        PlayerPrefs.SetInt("best_score", 7);
+        PlayerPrefs.SetInt("score", 4);
+        Game.Reload();
+        var screen = Game.Do("wait 1");
+        Assert.Contains("view: HoldToPlay", screen);
+        Assert.Contains("BestScore 7 | LastScore 4", screen);
+        Assert.Equal(0f, Game.Session.meters);
+
+        screen = Game.Do("down 240 300");
+        Assert.Contains("view: GameScreen", screen);
+        Assert.Contains("SkinLabel Classic", screen);
+        Game.Do("wait 1");
+        Assert.InRange(Game.Session.meters, 2.5f, 3.5f);
+    }
+
+    [Fact]
+    public void J2_EmptyWhileWaiting_ShortOnce_ThenRegularStagesWithRepeatedSettingsWeatherAndTeams()
+    {
+        Game.Start();
+        Game.Do("wait 8");
+        var waiting = Game.All<Stage>().Select(s => s.name).ToList();
+        Assert.True(waiting.Count >= 2 && waiting.All(n => n == "EmptyStage(Clone)"));
+
+        Game.Play();
+        Invulnerable();
+        var seen = new List<Stage>();
+        var field = Game.One<GameFieldController>();
+        bool enemiesEarly = false, enemiesLater = false;
+        Game.Until(() =>
+        {
+            seen.AddRange(Game.All<Stage>().Except(seen));
+            var current = Game.Get<Stage>(field, "currentStage");
+            var weather = Game.Get<GameObject>(field, "weatherVfx");
+            if (current != null && current.FieldSetting.name == "Grass") Assert.Null(weather);
+            if (current != null && current.FieldSetting.name == "Snowy") Assert.Equal("Snow(Clone)", weather.name);
+            enemiesEarly |= current != null && current.Team == null && Game.All<EnemyController>().Count > 0;
+            enemiesLater |= current != null && current.Team != null && Game.All<EnemyController>().Count > 0;
+            return seen.Count(s => s.name == "RegularStage(Clone)") >= 9;
+        }, 120f);
+
+        var names = seen.Select(s => s.name).SkipWhile(n => n == "EmptyStage(Clone)").ToList();
+        Assert.Equal("ShortStage(Clone)", names[0]);
+        Assert.All(names.Skip(1), n => Assert.Equal("RegularStage(Clone)", n));
+        var settings = seen.Where(s => s.name == "RegularStage(Clone)").Select(s => s.FieldSetting.name).ToList();
+        Assert.Equal("Grass", settings[0]);
+        var runs = new List<int>();
+        for (int i = 1; i < settings.Count; i++)
+            if (i == 1 || settings[i] != settings[i - 1]) runs.Add(1); else runs[runs.Count - 1]++;
+        Assert.All(runs.Take(runs.Count - 1), r => Assert.True(r >= 2));
+        Assert.False(enemiesEarly);
+        Assert.True(enemiesLater);
+    }
+
+    [Fact]
+    public void J3_DragMovesSideways_ClampedAndFollowed_DownSwipeKicks()
+    {
+        Game.Start();
+        Game.Do("down 240 300");
+        Game.Do("drag 340 300");
+        Game.Do("wait 1");
+        Assert.InRange(Game.Player.transform.position.x, 0.9f, 1.1f);
+        Game.Do("drag 540 300");
+        Game.Do("wait 3");
+        Assert.Equal(4f, Game.Player.transform.position.x, 3);
+        Game.Do("up 540 300");
+        Assert.True(Game.Player.HasBall());
+        Game.Do("wait 1");
+        Assert.InRange(Camera.main.transform.position.x, 3.9f, 4f);
+        Game.Kick();
+        Assert.False(Game.Player.HasBall());
+    }
+
+    [Fact]
+    public void Anchor_ExponentialResponse_Clamped_InversionSavedAndFlippedOnGoalStages()
+    {
+        Game.Start();
+        var anchor = Game.Player.GetComponent<PlayerAnchorController>();
+        anchor.StartMove(new Vector2(200, 0));
+        anchor.Move(new Vector2(350, 0));
+        Assert.Equal(Mathf.Pow(2, 1.5f) - 1, Game.Get<float>(anchor, "hmovementSpeed"), 3);
+        anchor.Move(new Vector2(500, 0));
+        Assert.Equal(3f, Game.Get<float>(anchor, "hmovementSpeed"), 3);
+        anchor.SetInversed(true);
+        anchor.Move(new Vector2(300, 0));
+        Assert.Equal(-1f, Game.Get<float>(anchor, "hmovementSpeed"), 3);
+        Assert.True(PlayerAnchorController.inversedControll);
+
+        Game.Start();
+        Game.Play();
+        Invulnerable();
+        Assert.False(PlayerAnchorController.inversedControll);
+        Assert.True(Game.Until(() => PlayerAnchorController.inversedControll, 40f));
+        Assert.True(Game.Player.GetComponent<PlayerAnchorController>().inversed);
+    }
+
+    [Fact]
+    public void J3_FreeMove_MovesToTheTouchAndKicksOnRelease()
+    {
+        Game.Start();
+        var player = Game.Player.gameObject;
+        Engine.Do(() =>
+        {
+            player.GetComponent<PlayerAnchorController>().enabled = false;
+            Camera.main.GetComponent<CameraController>().enabled = false;
+            Example.Scenes.Set(player.AddComponent<PlayerFreeMoveController>(), "touchArea", Game.One<GameFieldTouchArea>(),
+                "gameFieldController", Game.One<GameFieldController>(), "movementOffset", player.transform, "moveSmoothness", 0.5f);
+        });
+        Engine.Step();
+        Game.Do("down 340 300");
+        Game.Do("wait 1");
+        Assert.InRange(player.transform.position.x, 1.8f, 2.2f);
+        Game.Do("up 340 300");
+        Assert.False(Game.Player.HasBall());
+    }
+
+    [Fact]
+    public void J4_KickSendsBallAhead_TimerCountsDown_NewBallComes_SpinFollowsSpeed()
+    {
+        Game.Start();
+        Game.Play();
+        Assert.True(Game.Player.HasBall());
+        var ball = Game.Player.Ball;
+        Game.Kick();
+        Assert.Null(ball.transform.parent);
+        Assert.Equal(13f, ball.GetComponent<Rigidbody2D>().velocity.y, 3);
+        var screen = Game.Do("wait 1");
+        Assert.Equal(13f / 4f, ball.GetComponent<Animator>().speed, 3);
+        Assert.Contains("NextBallLabel Next ball in 2", screen);
+        Assert.False(Game.Player.HasBall());
+        Assert.DoesNotContain("NextBall", Game.Do("wait 2"));
+        Assert.True(Game.Player.HasBall());
+    }
+
+    [Fact]
+    public void Ball_MissOnceWhenLeavingBounds_LooseBallPickedUp_ChargeSpawnWhileHolding()
+    {
+        Game.Start();
+        Game.Play();
+        Game.Kick();
+        Game.Do("wait 2");
+        Assert.Single(Engine.Objects, g => g.name == "MissSfx(Clone)");
+
+        var loose = Game.Spawn("Ball", Game.Player.transform.position + new Vector3(0f, 1.5f));
+        Game.Do("wait 0.5");
+        Assert.Same(loose, Game.Player.Ball);
+
+        var player = Game.Player.gameObject;
+        Engine.Do(() =>
+        {
+            player.GetComponent<BallTimedSpawn>().enabled = false;
+            Example.Scenes.Set(player.AddComponent<BallChargeSpawn>(), "touchArea", Game.One<GameFieldTouchArea>(), "timer", Game.Get<BallSpawnTimerController>(player.GetComponent<BallTimedSpawn>(), "spawnTimer"));
+        });
+        Engine.Step();
+        Game.Kick();
+        Game.Kick();
+        Assert.False(Game.Player.HasBall());
+        Game.Do("down 240 300");
+        Game.Do("wait 1");
+        Game.Do("up 240 300");
+        Game.Do("wait 2");
+        Assert.False(Game.Player.HasBall());
+        Game.Do("down 240 300");
+        Game.Do("wait 2.1");
+        Assert.True(Game.Player.HasBall());
+    }
+}
