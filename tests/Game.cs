@@ -20,7 +20,12 @@ static class Game
         Example.Program.Start();
     }
 
-    public static string Do(string command) { return Example.Program.Run(command); }
+    public static string Do(string command)
+    {
+        var screen = Example.Program.Run(command);
+        Assert.DoesNotContain("Exception", screen);
+        return screen;
+    }
     public static void Play() { Do("down 240 300"); Do("up 240 300"); }
     public static void Kick() { Do("down 240 400"); Do("up 240 300"); }
 

@@ -7,7 +7,13 @@ public class GameSceneTests
 {
     static void Invulnerable()
     {
-        Engine.Do(() => Game.Player.gameObject.AddComponent<UnstopableCollisionHandler>().Duration = 1000f);
+        Engine.Do(() =>
+        {
+            var handler = Game.Player.gameObject.AddComponent<UnstopableCollisionHandler>();
+            handler.Duration = 1000f;
+            handler.CollisionEffect = Example.Scenes.prefabs["Smash"];
+            handler.SFX = Example.Scenes.prefabs["UnstoppableSfx"];
+        });
     }
 
     [Fact]
@@ -178,5 +184,129 @@ public class GameSceneTests
         Game.Do("down 240 300");
         Game.Do("wait 2.1");
         Assert.True(Game.Player.HasBall());
+    }
+
+    [Fact]
+    public void J5_BallInGoalScores_EffectsSorted_GoalAndBallLeave()
+    {
+        Game.Start();
+        Game.Play();
+        Invulnerable();
+        GoalController goal = null;
+        Assert.True(Game.Until(() => (goal = Game.All<GoalController>().FirstOrDefault()) != null && goal.transform.position.y - Game.Player.transform.position.y < 8f));
+        var ball = Game.Player.Ball;
+        Game.Kick();
+        Assert.Contains("ScoreLabel 1", Game.Do("wait 1"));
+        Assert.True(goal == null && ball == null);
+        Assert.Equal(1000, Engine.Objects.Single(g => g.name == "GoalVFX(Clone)").GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.Equal(1001, Engine.Objects.Single(g => g.name == "GoalLabel(Clone)").GetComponent<Canvas>().sortingOrder);
+        Assert.Contains(Engine.Objects, g => g.name == "GoalDestroyEffect(Clone)");
+    }
+
+    [Fact]
+    public void Goal_ScoresOnce_KeeperStaysBetweenItsPoints()
+    {
+        Game.Start();
+        Game.Play();
+        GoalController goal = null;
+        Assert.True(Game.Until(() => (goal = Game.All<GoalController>().FirstOrDefault()) != null));
+        var keeper = Game.One<GoalKeeperController>();
+        var xs = new HashSet<float>();
+        Game.Until(() => !xs.Add(keeper.transform.localPosition.x) && xs.Count > 100, 4f);
+        Assert.All(xs, x => Assert.InRange(x, -1.2f, 1.2f));
+        Assert.True(xs.Count > 10);
+
+        Game.Spawn("Ball", goal.transform.position);
+        Engine.Step();
+        Game.Spawn("Ball", goal.transform.position);
+        Engine.Step();
+        Assert.Equal(1, Game.Session.score);
+    }
+
+    [Fact]
+    public void J6_WavesAtFreePoints_EnemiesWalkDownTurnToTargetAndLeave_BallHitKillsBoth()
+    {
+        Game.Start();
+        Game.Play();
+        Invulnerable();
+        var seen = new Dictionary<EnemyController, (int frame, float x, float y)>();
+        Game.Until(() =>
+        {
+            foreach (var e in Game.All<EnemyController>().Where(e => !seen.ContainsKey(e)))
+                seen[e] = (Engine.Frame, e.transform.position.x, e.transform.position.y);
+            return seen.Count >= 8;
+        }, 60f);
+        Assert.All(seen.Values, v => Assert.Contains(v.x, new[] { -3f, 0f, 3f }));
+        Assert.All(seen.Values.GroupBy(v => v.frame), wave => Assert.Equal(wave.Count(), wave.Select(v => v.x).Distinct().Count()));
+        var walker = seen.Keys.Last(e => e != null && Mathf.Abs(e.transform.position.x) > 2f);
+        var y = walker.transform.position.y;
+        Engine.Run(0.5f);
+        Assert.True(walker.transform.position.y < y);
+        Assert.True(Game.Until(() => walker == null, 20f));
+
+        var hunter = Game.Spawn("Runner", Game.Player.transform.position + new Vector3(1.5f, 2.5f));
+        Engine.Run(0.5f);
+        Assert.True((hunter.transform.rotation * Vector3.up).x < -0.3f);
+
+        Engine.Do(() => Object.Destroy(hunter));
+        Game.Do("wait 3");
+        var kills = Game.Session.enemiesKilled;
+        var enemy = Game.Spawn("Stopper", Game.Player.transform.position + new Vector3(0f, 2f));
+        var ball = Game.Player.Ball;
+        Game.Kick();
+        Game.Do("wait 0.5");
+        Assert.True(enemy == null && ball == null);
+        Assert.Equal(kills + 1, Game.Session.enemiesKilled);
+    }
+
+    [Fact]
+    public void J10_PauseButtonPausesPlay_TouchResumes_AppPauseDuringPlayOnlyPauses()
+    {
+        Game.Start();
+        Game.Do("pause");
+        Assert.True(GameController.IsPaused);
+        Game.Do("resume");
+        Assert.False(GameController.IsPaused);
+
+        Game.Play();
+        Assert.Contains("view: PauseScreen", Game.Do("click PauseButton"));
+        Assert.True(Everyplay.IsPaused());
+        var y = Game.Player.transform.position.y;
+        Game.Do("wait 1");
+        Assert.Equal(y, Game.Player.transform.position.y);
+        Assert.Contains("view: GameScreen", Game.Do("down 240 300"));
+        Assert.True(Everyplay.IsRecording());
+        Game.Do("up 240 300");
+
+        Game.Do("pause");
+        Game.Do("resume");
+        Assert.True(GameController.IsPaused);
+    }
+
+    [Fact]
+    public void J12_FansShadowFootstepsStagesLeaveAndPersistentObjectsStay()
+    {
+        Game.Start();
+        var fans = Engine.Objects.Where(g => g.name == "Fan").ToList();
+        Assert.Contains(fans, f => !f.activeSelf);
+        Assert.All(fans.Where(f => f.activeSelf), f => Assert.StartsWith("Fan", f.GetComponent<SpriteRenderer>().sprite.name));
+
+        Game.Play();
+        Game.Do("drag 340 300");
+        Game.Do("wait 0.5");
+        var player = Game.Player.transform.position;
+        Assert.Equal(player + new Vector3(0.15f, -0.15f), Game.One<SpriteShadow>().transform.position);
+        var footsteps = Game.One<FootstepsSpawn>();
+        footsteps.SpawnLeft();
+        footsteps.SpawnRight();
+        Assert.Equal(2, Game.Get<ParticleSystem>(footsteps, "particles").particleCount);
+
+        var first = Game.All<Stage>().First();
+        Assert.True(Game.Until(() => first == null, 20f));
+
+        var controller = GameController.Instance;
+        Game.Reload();
+        Assert.Same(controller, GameController.Instance);
+        Assert.Equal(2, Engine.Objects.Count(g => g.name == "Music"));
     }
 }
