@@ -5,16 +5,6 @@ using Xunit;
 
 public class EndTests
 {
-    /// <summary>Plays a run to the given score, dies and gives up at the death screen: the results show.</summary>
-    static string Finish(int score)
-    {
-        Game.Play();
-        Engine.Do(() => GameSessionController.Instance.Score = score);
-        Game.Die();
-        Game.Do("wait 0.6");
-        return Game.Do("back");
-    }
-
     [Fact]
     public void J7_EnemyKillsPlayer_StatsSaved_DeathScreenOnceBallsSettle()
     {
@@ -81,7 +71,7 @@ public class EndTests
         Assert.Contains("view: ResultsScreen", Game.Do("wait 0.8"));
 
         Game.Start();
-        Assert.Contains("view: ResultsScreen", Finish(1));
+        Assert.Contains("view: ResultsScreen", Game.Finish(1));
     }
 
     [Fact]
@@ -90,7 +80,7 @@ public class EndTests
         Game.Start();
         PlayerPrefs.SetInt("best_score", 2);
         Game.Reload();
-        var screen = Finish(3);
+        var screen = Game.Finish(3);
         Assert.Contains("Score 3 | Best 3", screen);
         Assert.Contains("NewBestLabel New best!", screen);
 
@@ -107,15 +97,15 @@ public class EndTests
     public void Results_RatePromptForFiveOrNewBest_NeverOnceRated_BadgeOnlyForNewBest()
     {
         Game.Start();
-        Assert.Contains("New best!", Finish(5));
+        Assert.Contains("New best!", Game.Finish(5));
         Assert.Contains("view: RateScreen", Game.Do("click Continue"));
         Assert.Contains("OpenURL: market://details?id=com.quadano.goalhero", Game.Do("click Rate"));
         Assert.Contains("view: HoldToPlay", Game.Do("wait 0.1"));
 
-        Finish(6);
+        Game.Finish(6);
         Assert.DoesNotContain("RateScreen", Game.Do("click Continue"));
         Game.Do("wait 0.1");
-        Assert.DoesNotContain("New best!", Finish(1));
+        Assert.DoesNotContain("New best!", Game.Finish(1));
     }
 
     [Fact]
@@ -125,7 +115,7 @@ public class EndTests
         var shown = new List<int>();
         for (int run = 1; run <= 9; run++)
         {
-            Finish(1);
+            Game.Finish(1);
             if (Game.Do("click Continue").Contains("interstitial shown")) shown.Add(run);
             Game.Do("wait 0.1");
         }

@@ -29,6 +29,16 @@ static class Game
     public static void Play() { Do("down 240 300"); Do("up 240 300"); }
     public static void Kick() { Do("down 240 400"); Do("up 240 300"); }
 
+    /// <summary>Plays a run to the given score, dies and gives up at the death screen: the results show.</summary>
+    public static string Finish(int score)
+    {
+        Play();
+        Engine.Do(() => GameSessionController.Instance.Score = score);
+        Die();
+        Do("wait 0.6");
+        return Do("back");
+    }
+
     public static void Reload()
     {
         Engine.Do(() => GameController.Instance.ReplaceTopScene("Game"));
