@@ -100,10 +100,10 @@ public class ParseController : MonoBehaviour
         // The task continuation sets the flags below off the main thread; chackForUser polls them
         // so the callback runs inside a coroutine.
         userAction = result;
-        StartCoroutine(chackForUser());
-
         loadParseUserProssesing = false;
         error = false;
+        StartCoroutine(chackForUser());
+
         var query = new ParseQuery<GoalHeroUserObject>();
         query.GetAsync(socialDatabase.parseUserID).ContinueWith(t =>
          {
