@@ -83,6 +83,13 @@ namespace Example
                 "labels: " + string.Join(" | ", visible.OfType<Text>().Where(t => t.text.Length > 0).Select(t => t.name + " " + t.text)),
                 "buttons: " + string.Join(", ", visible.OfType<Button>().Where(b => b.interactable).Select(b => b.name)),
             };
+            var player = PlayerController.Instance;
+            if (player != null && player.gameObject.activeInHierarchy)
+            {
+                var stage = Engine.Live.OfType<Stage>().FirstOrDefault(st => st.GetComponent<BoxCollider2D>().bounds.Intersects(new Bounds(player.transform.position, Vector3.one * 0.1f)));
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "field: {0} ({1}), player x {2:0.0}{3}, {4} enemies", stage == null ? "-" : stage.name.Replace("(Clone)", ""),
+                    stage == null ? "-" : stage.FieldSetting.name, player.transform.position.x, player.HasBall() ? " with a ball" : "", Engine.Live.OfType<EnemyController>().Count()));
+            }
             lines.AddRange(Engine.TakeLog().Select(l => "  log: " + l));
             return string.Join(Environment.NewLine, lines);
         }
