@@ -84,11 +84,14 @@ namespace Example
                 "buttons: " + string.Join(", ", visible.OfType<Button>().Where(b => b.interactable).Select(b => b.name)),
             };
             var player = PlayerController.Instance;
-            if (player != null && player.gameObject.activeInHierarchy)
+            if (player != null && player.gameObject.activeInHierarchy && GameObject.Find("/GameField") != null)
             {
                 var stage = Engine.Live.OfType<Stage>().FirstOrDefault(st => st.GetComponent<BoxCollider2D>().bounds.Intersects(new Bounds(player.transform.position, Vector3.one * 0.1f)));
-                lines.Add(string.Format(CultureInfo.InvariantCulture, "field: {0} ({1}), player x {2:0.0}{3}, {4} enemies", stage == null ? "-" : stage.name.Replace("(Clone)", ""),
-                    stage == null ? "-" : stage.FieldSetting.name, player.transform.position.x, player.HasBall() ? " with a ball" : "", Engine.Live.OfType<EnemyController>().Count()));
+                var ball = player.HasBall() ? player.Ball.GetComponent<FireballCollisionHandler>() != null ? " with a fireball" : " with a ball" : "";
+                var powers = (player.GetComponent<UnstopableCollisionHandler>() != null ? ", unstoppable" : "") +
+                    (SlomoController.Instance.TimeModifier < 1f ? string.Format(CultureInfo.InvariantCulture, ", slow motion x{0:0.00}", SlomoController.Instance.TimeModifier) : "");
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "field: {0} ({1}), player x {2:0.0}{3}, {4} enemies{5}", stage == null ? "-" : stage.name.Replace("(Clone)", ""),
+                    stage == null ? "-" : stage.FieldSetting.name, player.transform.position.x, ball, Engine.Live.OfType<EnemyController>().Count(), powers));
             }
             lines.AddRange(Engine.TakeLog().Select(l => "  log: " + l));
             return string.Join(Environment.NewLine, lines);

@@ -59,7 +59,7 @@ public class DeathScreenController : MonoBehaviour
 
 		// Example with maxAwaitTime 10: 0.3 s elapsed shows 10, 9.5 s shows 1. The Max keeps the
 		// label from going below 1.
-		int count = Mathf.Max (1, maxAwaitTime - Mathf.CeilToInt (GameController.CurrentTime - startTime) + 1);
+		int count = Mathf.Max (1, maxAwaitTime - Mathf.FloorToInt (GameController.CurrentTime - startTime));
 
 		countdownTimer.text = count.ToString ();
 

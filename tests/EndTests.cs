@@ -66,7 +66,9 @@ public class EndTests
         Game.Start();
         Game.Play();
         Game.Die();
-        Game.Do("wait 0.6");
+        string shown = null;
+        Game.Until(() => (shown = Example.Program.Screen()).Contains("Countdown "));
+        Assert.Contains("Countdown 10", shown);
         Assert.Contains("Countdown 1", Game.Do("wait 9.3"));
         Assert.Contains("view: ResultsScreen", Game.Do("wait 0.8"));
 
