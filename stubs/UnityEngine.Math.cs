@@ -7,15 +7,8 @@ public struct Vector2
 {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
-    public static Vector2 zero => default;
     public float magnitude => MathF.Sqrt(x * x + y * y);
-    public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new(-a.x, -a.y);
-    public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => a * d;
-    public static Vector2 operator /(Vector2 a, float d) => new(a.x / d, a.y / d);
     public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
     public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
@@ -31,7 +24,6 @@ public struct Vector3
     public static Vector3 zero => default;
     public static Vector3 one => new(1, 1, 1);
     public static Vector3 up => new(0, 1, 0);
-    public static Vector3 right => new(1, 0, 0);
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -44,7 +36,6 @@ public struct Vector3
     public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
 }
 
@@ -61,17 +52,6 @@ public struct Quaternion
         var qy = new Quaternion(0, MathF.Sin(y * h), 0, MathF.Cos(y * h));
         var qz = new Quaternion(0, 0, MathF.Sin(z * h), MathF.Cos(z * h));
         return qy * qx * qz;
-    }
-
-    public Vector3 eulerAngles
-    {
-        get
-        {
-            Func<float, float> f = r => (r * Mathf.Rad2Deg + 360) % 360;
-            return new(f(MathF.Asin(Mathf.Clamp(2 * (w * x - y * z), -1, 1))),
-                f(MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
-                f(MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
-        }
     }
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(
@@ -111,9 +91,6 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1) { }
     public static Color white => new(1, 1, 1, 1);
-    public static Color black => new(0, 0, 0, 1);
-    public static Color clear => new(0, 0, 0, 0);
-    public override string ToString() => FormattableString.Invariant($"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})");
 }
 
 public struct Bounds
@@ -128,23 +105,19 @@ public struct Bounds
 
 public static class Mathf
 {
-    public const float PI = MathF.PI, Rad2Deg = 180f / MathF.PI, Deg2Rad = MathF.PI / 180f, Epsilon = float.Epsilon;
+    public const float PI = MathF.PI, Rad2Deg = 180f / MathF.PI, Deg2Rad = MathF.PI / 180f;
     public static float Abs(float f) => MathF.Abs(f);
-    public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-    public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => Clamp(v, 0f, 1f);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float Sign(float f) => f >= 0 ? 1f : -1f;
     public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-    public static int RoundToInt(float f) => (int)MathF.Round(f);
 
     public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
     {
