@@ -17,7 +17,6 @@ public class GameController : MonoBehaviour
 	}
 
 	private SceneArgumentsList sceneArguments;
-	private bool isPaused;
 
 	/// <summary>
 	/// Scaled game time, so it stands still while the game is paused.
@@ -38,11 +37,14 @@ public class GameController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Paused means the game time stands still.
+	/// </summary>
 	public static bool IsPaused
 	{
 		get
 		{
-			return instance.isPaused;
+			return Time.timeScale == 0f;
 		}
 	}
 
@@ -58,7 +60,6 @@ public class GameController : MonoBehaviour
 
 	public void SetPause(bool paused)
 	{
-		isPaused = paused;
 		Time.timeScale = paused ? 0f : 1f;
 	}
 

@@ -55,7 +55,7 @@ public class ShopScreenController : MonoBehaviour
 			items[current].BecameInactive ();
 		}
 
-		int index = current < 0 ? (direction > 0 ? -1 : 0) : current;
+		int index = current;
 		do {
 			index = (index + direction + items.Length) % items.Length;
 		} while (items[index].Hidden && index != current);
