@@ -15,8 +15,8 @@ public class CameraController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only x follows the player. smoothness is the SmoothDamp time, so lower values track more
-	/// tightly. velocity carries between frames.
+	/// Only x follows the player, within the field's camera limit. smoothness is the SmoothDamp
+	/// time, so lower values track more tightly. velocity carries between frames.
 	/// </summary>
 	void LateUpdate() {
 
@@ -26,7 +26,7 @@ public class CameraController : MonoBehaviour
 		Vector3 newPosition = transform.position;
 		newPosition.x = Mathf.SmoothDamp( cameraX, playerX, ref velocity, smoothness, float.PositiveInfinity, Time.deltaTime );
 
-		transform.position = newPosition;
+		transform.position = gameField.ClampCameraPosition( newPosition );
 	}
 
 

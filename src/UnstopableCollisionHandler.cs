@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Added by the unstoppable power-up: for Duration seconds the player runs through enemies and
-/// unsafe obstacles instead of dying. Enemies hit are removed; each hit shows the effect and plays
-/// the sound. Then the handler removes itself.
+/// unsafe obstacles instead of dying. Enemies hit are knocked down, anything else on their layer is
+/// removed; each hit shows the effect and plays the sound. Then the handler removes itself.
 /// </summary>
 public sealed class UnstopableCollisionHandler : PlayerCollisionHandler
 {
@@ -61,7 +61,13 @@ public sealed class UnstopableCollisionHandler : PlayerCollisionHandler
 			Instantiate (sfx);
 
 			if (isEnemy) {
-				Destroy (other);
+				EnemyController enemy = other.GetComponent<EnemyController> ();
+
+				if (enemy != null) {
+					enemy.Knockdown ();
+				} else {
+					Destroy (other);
+				}
 			}
 
 			return true;

@@ -27,10 +27,16 @@ public class PowerupTests
         Assert.Equal(1, Game.Session.enemiesKilled);
 
         PickUp("Unstoppable");
-        Game.Die();
-        Assert.False(Game.Player.IsDead);
-        Game.Do("wait 6");
+        Game.Do("wait 5.5");
+        var knocked = Game.Spawn("Enemy", Game.Player.transform.position);
+        Engine.Step();
+        var spot = knocked.transform.position;
+        Game.Do("wait 1");
         Assert.Null(Game.Player.GetComponent<UnstopableCollisionHandler>());
+        Assert.True(knocked != null && knocked.transform.position == spot);
+        Engine.Do(() => knocked.transform.position = Game.Player.transform.position);
+        Engine.Step();
+        Assert.False(Game.Player.IsDead);
 
         PickUp("Concentration");
         Game.Do("wait 0.5");
