@@ -3,7 +3,7 @@ using Parse;
 /// <summary>
 /// The game's user on the Parse backend: best score, Facebook id and friends.
 /// </summary>
-[ParseClassName("GoalHeroUser")]
+[ParseClassName(nameof(GoalHeroUserObject))]
 public class GoalHeroUserObject : ParseObject
 {
 	public int score

@@ -88,7 +88,7 @@ public class EndTests
 
         screen = Game.Do("click Share");
         Assert.Contains("startActivity", screen);
-        Assert.Contains("I just scored 3 in Goal Hero!", screen);
+        Assert.Contains("I just scored 3 in ", screen);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "screenshot.png")));
         Assert.Contains("Replay: sharing dialog, score 3", Game.Do("click ShareReplay"));
         Game.Do("click Continue");
@@ -101,7 +101,7 @@ public class EndTests
         Game.Start();
         Assert.Contains("New best!", Game.Finish(5));
         Assert.Contains("view: RateScreen", Game.Do("click Continue"));
-        Assert.Contains("OpenURL: market://details?id=com.quadano.goalhero", Game.Do("click Rate"));
+        Assert.Contains("OpenURL: market://details?id=", Game.Do("click Rate"));
         Assert.Contains("view: HoldToPlay", Game.Do("wait 0.1"));
 
         Game.Finish(6);

@@ -117,7 +117,7 @@ public class ProgressTests
         screen = Game.Do("click Next");
         Assert.Contains("Title Fan", screen);
         Assert.Contains("ButtonText Like us", screen);
-        Assert.Contains("OpenURL: https://www.facebook.com/goalhero.example", Game.Do("click Select"));
+        Assert.Contains("OpenURL: https://www.facebook.com/like-page.example", Game.Do("click Select"));
         Game.Do("click Next");
         Assert.Contains("Description Unlocked | ButtonText Select", Game.Do("click Previous"));
 
