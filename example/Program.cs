@@ -15,9 +15,9 @@ namespace Example
     /// </summary>
     public static class Program
     {
-        public static void Main()
+        public static void Main(string[] args)
         {
-            Start();
+            Start(args.Length > 0 && args[0] == "free-move");
             Console.WriteLine(Screen());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -28,9 +28,10 @@ namespace Example
             }
         }
 
-        public static void Start()
+        /// <summary>Starts the game; freeMove gives the player the free-move scheme (the start's `free-move` argument).</summary>
+        public static void Start(bool freeMove = false)
         {
-            Scenes.Setup();
+            Scenes.Setup(freeMove);
             Engine.Do(() => GameController.Instance.ReplaceTopScene("Game"));
             Engine.Run(2 * Engine.FrameTime);
         }
@@ -90,8 +91,10 @@ namespace Example
                 var ball = player.HasBall() ? player.Ball.GetComponent<FireballCollisionHandler>() != null ? " with a fireball" : " with a ball" : "";
                 var powers = (player.GetComponent<UnstopableCollisionHandler>() != null ? ", unstoppable" : "") +
                     (SlomoController.Instance.TimeModifier < 1f ? string.Format(CultureInfo.InvariantCulture, ", slow motion x{0:0.00}", SlomoController.Instance.TimeModifier) : "");
-                lines.Add(string.Format(CultureInfo.InvariantCulture, "field: {0} ({1}), player x {2:0.0}{3}, {4} enemies{5}", stage == null ? "-" : stage.name.Replace("(Clone)", ""),
-                    stage == null ? "-" : stage.FieldSetting.name, player.transform.position.x, ball, Engine.Live.OfType<EnemyController>().Count(), powers));
+                var enemies = Engine.Live.OfType<EnemyController>().ToList();
+                lines.Add(string.Format(CultureInfo.InvariantCulture, "field: {0} ({1}), player x {2:0.0}{3}, camera x {4:0.0}, {5} enemies ({6} knocked down){7}", stage == null ? "-" : stage.name.Replace("(Clone)", ""),
+                    stage == null ? "-" : stage.FieldSetting.name, player.transform.position.x, ball, Camera.main.transform.position.x, enemies.Count,
+                    enemies.Count(e => e.GetComponent<Collider2D>().isTrigger), powers));
             }
             lines.AddRange(Engine.TakeLog().Select(l => "  log: " + l));
             return string.Join(Environment.NewLine, lines);

@@ -11,13 +11,13 @@ static class Game
 {
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-    /// <summary>A fresh program: statics as at launch, the same random numbers each time.</summary>
-    public static void Start(int seed = 1)
+    /// <summary>A fresh program: statics as at launch, the same random numbers each time; freeMove as the start's `free-move`.</summary>
+    public static void Start(int seed = 1, bool freeMove = false)
     {
         typeof(GameSessionController).GetField("achievementsLoader", Any).SetValue(null, null);
         typeof(GetupScreenController).GetField("adsCounter", Any).SetValue(null, 3);
         Random.InitState(seed);
-        Example.Program.Start();
+        Example.Program.Start(freeMove);
     }
 
     public static string Do(string command)

@@ -87,7 +87,7 @@ public class GameSceneTests
         Game.Do("up 540 300");
         Assert.True(Game.Player.HasBall());
         Game.Do("wait 1");
-        Assert.InRange(Camera.main.transform.position.x, 3.9f, 4f);
+        Assert.Equal(2f, Camera.main.transform.position.x, 3);
         Game.Kick();
         Assert.False(Game.Player.HasBall());
     }
@@ -118,19 +118,13 @@ public class GameSceneTests
     [Fact]
     public void J3_FreeMove_MovesToTheTouchAndKicksOnRelease()
     {
-        Game.Start();
+        Game.Start(freeMove: true);
         var player = Game.Player.gameObject;
-        Engine.Do(() =>
-        {
-            player.GetComponent<PlayerAnchorController>().enabled = false;
-            Camera.main.GetComponent<CameraController>().enabled = false;
-            Example.Scenes.Set(player.AddComponent<PlayerFreeMoveController>(), "touchArea", Game.One<GameFieldTouchArea>(),
-                "gameFieldController", Game.One<GameFieldController>(), "movementOffset", player.transform, "moveSmoothness", 0.5f);
-        });
-        Engine.Step();
         Game.Do("down 340 300");
         Game.Do("wait 1");
-        Assert.InRange(player.transform.position.x, 1.8f, 2.2f);
+        var camera = Camera.main.transform.position.x;
+        Assert.InRange(camera, 1f, 2f);
+        Assert.InRange(player.transform.position.x - camera, 1.8f, 2.2f);
         Game.Do("up 340 300");
         Assert.False(Game.Player.HasBall());
     }
@@ -166,15 +160,8 @@ public class GameSceneTests
         Game.Do("wait 0.5");
         Assert.Same(loose, Game.Player.Ball);
 
-        var player = Game.Player.gameObject;
-        Engine.Do(() =>
-        {
-            player.GetComponent<BallTimedSpawn>().enabled = false;
-            Example.Scenes.Set(player.AddComponent<BallChargeSpawn>(), "touchArea", Game.One<GameFieldTouchArea>(), "timer", Game.Get<BallSpawnTimerController>(player.GetComponent<BallTimedSpawn>(), "spawnTimer"));
-        });
-        Engine.Step();
-        Game.Kick();
-        Game.Kick();
+        Game.Start(freeMove: true);
+        Game.Play();
         Assert.False(Game.Player.HasBall());
         Game.Do("down 240 300");
         Game.Do("wait 1");
