@@ -209,10 +209,11 @@ public static class ParseServer
         {
             var fb = p.GetValueOrDefault("facebookID") as string;
             if (string.IsNullOrEmpty(fb)) throw new ParseException(Code.ScriptFailed, "facebookID is required");
-            var users = Table(ParseObject.NameOf(result));
+            var cls = ParseObject.NameOf(result);
+            var users = Table(cls);
             var id = users.FirstOrDefault(kv => Equals(kv.Value.GetValueOrDefault("facebookID"), fb)).Key;
             if (id == null) users[id = NewId()] = new Row { ["facebookID"] = fb, ["score"] = 0 };
-            return ParseObject.Load(ParseObject.NameOf(result), id, users[id], result);
+            return ParseObject.Load(cls, id, users[id], result);
         }
         if (name == "removeInstallation")
         {
