@@ -24,7 +24,10 @@ namespace Example
             {
                 if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
                 Console.WriteLine("> " + line);
-                Console.WriteLine(Run(line));
+                string screen;
+                try { screen = Run(line); }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { Debug.Log("Unknown command: " + line); screen = Screen(); }
+                Console.WriteLine(screen);
             }
         }
 
@@ -44,9 +47,9 @@ namespace Example
             switch (words[0])
             {
                 case "wait": Engine.Run(number(1)); break;
-                case "down": Touch<IPointerDownHandler>(h => h.OnPointerDown(Pointer(number(1), number(2)))); break;
-                case "drag": Touch<IDragHandler>(h => h.OnDrag(Pointer(number(1), number(2)))); break;
-                case "up": Touch<IPointerUpHandler>(h => h.OnPointerUp(Pointer(number(1), number(2)))); break;
+                case "down": Touch<IPointerDownHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerDown(p)); break;
+                case "drag": Touch<IDragHandler>(Pointer(number(1), number(2)), (h, p) => h.OnDrag(p)); break;
+                case "up": Touch<IPointerUpHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerUp(p)); break;
                 case "click":
                     var button = Engine.Live.OfType<Button>().FirstOrDefault(b => b.name == words[1] && b.gameObject.activeInHierarchy && b.interactable);
                     if (button == null) Debug.Log("No button " + words[1] + " to click");
@@ -63,9 +66,9 @@ namespace Example
 
         static PointerEventData Pointer(float x, float y) { return new PointerEventData { position = new Vector2(x, y) }; }
 
-        static void Touch<T>(Action<T> send)
+        static void Touch<T>(PointerEventData pointer, Action<T, PointerEventData> send)
         {
-            foreach (var handler in Engine.Live.Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToList()) Engine.Do(() => send(handler));
+            foreach (var handler in Engine.Live.Where(c => c.gameObject.activeInHierarchy).OfType<T>().ToList()) Engine.Do(() => send(handler, pointer));
             Engine.Step();
         }
 
