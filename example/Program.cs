@@ -24,10 +24,7 @@ namespace Example
             {
                 if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
                 Console.WriteLine("> " + line);
-                string screen;
-                try { screen = Run(line); }
-                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { Debug.Log("Unknown command: " + line); screen = Screen(); }
-                Console.WriteLine(screen);
+                Console.WriteLine(Run(line));
             }
         }
 
@@ -44,23 +41,27 @@ namespace Example
         {
             var words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);
-            switch (words[0])
+            try
             {
-                case "wait": Engine.Run(number(1)); break;
-                case "down": Touch<IPointerDownHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerDown(p)); break;
-                case "drag": Touch<IDragHandler>(Pointer(number(1), number(2)), (h, p) => h.OnDrag(p)); break;
-                case "up": Touch<IPointerUpHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerUp(p)); break;
-                case "click":
-                    var button = Engine.Live.OfType<Button>().FirstOrDefault(b => b.name == words[1] && b.gameObject.activeInHierarchy && b.interactable);
-                    if (button == null) Debug.Log("No button " + words[1] + " to click");
-                    else Engine.Do(() => button.onClick.Invoke());
-                    Engine.Step();
-                    break;
-                case "back": Engine.Press(KeyCode.Escape); Engine.Step(); break;
-                case "pause": Engine.Broadcast("OnApplicationPause", true); Engine.Step(); break;
-                case "resume": Engine.Broadcast("OnApplicationPause", false); Engine.Step(); break;
-                default: Debug.Log("Unknown command: " + command); break;
+                switch (words[0])
+                {
+                    case "wait": Engine.Run(number(1)); break;
+                    case "down": Touch<IPointerDownHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerDown(p)); break;
+                    case "drag": Touch<IDragHandler>(Pointer(number(1), number(2)), (h, p) => h.OnDrag(p)); break;
+                    case "up": Touch<IPointerUpHandler>(Pointer(number(1), number(2)), (h, p) => h.OnPointerUp(p)); break;
+                    case "click":
+                        var button = Engine.Live.OfType<Button>().FirstOrDefault(b => b.name == words[1] && b.gameObject.activeInHierarchy && b.interactable);
+                        if (button == null) Debug.Log("No button " + words[1] + " to click");
+                        else Engine.Do(() => button.onClick.Invoke());
+                        Engine.Step();
+                        break;
+                    case "back": Engine.Press(KeyCode.Escape); Engine.Step(); break;
+                    case "pause": Engine.Broadcast("OnApplicationPause", true); Engine.Step(); break;
+                    case "resume": Engine.Broadcast("OnApplicationPause", false); Engine.Step(); break;
+                    default: Debug.Log("Unknown command: " + command); break;
+                }
             }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { Debug.Log("Unknown command: " + command); }
             return Screen();
         }
 
