@@ -47,6 +47,7 @@ public class AchievementLoader
         }
         catch(Exception e)
         {
+            syncLock--;
             Debug.Log("error " + e);
         }
     }

@@ -207,7 +207,7 @@ public class ParseController : MonoBehaviour
     }
 
     /// <summary>
-    /// The cloud score overwrites the local best whenever they differ, even if it is lower.
+    /// The cloud score raises the local best when it is higher; a lower one leaves it.
     /// </summary>
     public void SyncFromCloud()
     {
@@ -218,15 +218,15 @@ public class ParseController : MonoBehaviour
         }
 		if(socialDatabase.parseUser == null)
             return;
-        if (socialDatabase.parseUser.score != PlayerPrefs.GetInt("best_score", 0))
+        if (socialDatabase.parseUser.score > PlayerPrefs.GetInt("best_score", 0))
         {
             PlayerPrefs.SetInt("best_score", socialDatabase.parseUser.score);
         }
     }
 
     /// <summary>
-    /// The local best overwrites the cloud score whenever they differ, even downward. SaveScore
-    /// only ever raises it.
+    /// The local best raises the cloud score when it is higher, as SaveScore does; a lower local
+    /// best, such as 0 on a new install, leaves it.
     /// </summary>
     public void SyncToCloud()
     {
@@ -237,7 +237,7 @@ public class ParseController : MonoBehaviour
         }
 
         bool needToUpdate = false;
-        if (socialDatabase.parseUser.score != PlayerPrefs.GetInt("best_score", 0))
+        if (socialDatabase.parseUser.score < PlayerPrefs.GetInt("best_score", 0))
         {
             socialDatabase.parseUser.score = PlayerPrefs.GetInt("best_score", 0);
             needToUpdate = true;

@@ -77,9 +77,9 @@ public class PlayerFreeMoveController : MonoBehaviour
             var rb = gameFieldController.GetComponent<Rigidbody2D>();
             var forwardSpeed = rb.velocity;
             movement *= 10;
-            // Lower moveSmoothness means faster approach. At 0 this divides by zero; the Range
-            // attribute only limits the inspector.
-            movement *= 1/moveSmoothness;
+            // Lower moveSmoothness means faster approach, down to 0.2, where the player reaches the
+            // target in one 0.02 s physics step; lower values, the default 0 among them, move as 0.2.
+            movement *= 1/Mathf.Max(moveSmoothness, 0.2f);
             // The field's velocity is added so the player keeps pace with scrolling.
             movement += new Vector3(forwardSpeed.x, forwardSpeed.y);
 

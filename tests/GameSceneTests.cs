@@ -116,7 +116,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J3_FreeMove_MovesToTheTouchAndKicksOnRelease()
+    public void J3_FreeMove_MovesToTheTouchAndKicksOnRelease_AlsoAtSmoothnessZero()
     {
         Game.Start(freeMove: true);
         var player = Game.Player.gameObject;
@@ -127,6 +127,12 @@ public class GameSceneTests
         Assert.InRange(player.transform.position.x - camera, 1.8f, 2.2f);
         Game.Do("up 340 300");
         Assert.False(Game.Player.HasBall());
+
+        Game.Start(freeMove: true);
+        Example.Scenes.Set(Game.Player.GetComponent<PlayerFreeMoveController>(), "moveSmoothness", 0f);
+        Game.Do("down 340 300");
+        Game.Do("wait 1");
+        Assert.InRange(Game.Player.transform.position.x - Camera.main.transform.position.x, 1.8f, 2.2f);
     }
 
     [Fact]

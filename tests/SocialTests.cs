@@ -53,11 +53,12 @@ public class SocialTests
     }
 
     [Fact]
-    public void J17_SaveScoreOnlyRaises_SyncFromAndToTheCloud_LogOutClears()
+    public void J17_LoginKeepsAHigherCloudScore_SaveScoreAndSyncOnlyRaise_LogOutClears()
     {
         Game.Start();
-        var me = Connect("fb_me");
+        var me = Connect("fb_me", 6);
         Login(me);
+        Assert.Equal(6, Cloud(me).score);
         ParseController.Instance.SaveScore(8);
         Assert.Equal(8, Cloud(me).score);
         ParseController.Instance.SaveScore(3);
@@ -67,7 +68,11 @@ public class SocialTests
         Assert.Equal(8, PlayerPrefs.GetInt("best_score"));
         PlayerPrefs.SetInt("best_score", 4);
         ParseController.Instance.SyncToCloud();
-        Assert.Equal(4, Cloud(me).score);
+        Assert.Equal(8, Cloud(me).score);
+        PlayerPrefs.SetInt("best_score", 9);
+        ParseController.Instance.SyncFromCloud();
+        ParseController.Instance.SyncToCloud();
+        Assert.Equal((9, 9), (PlayerPrefs.GetInt("best_score"), Cloud(me).score));
 
         FB.LogOut();
         Game.Do("resume");
