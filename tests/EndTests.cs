@@ -6,7 +6,7 @@ using Xunit;
 public class EndTests
 {
     [Fact]
-    public void J7_EnemyKillsPlayer_StatsSaved_DeathScreenOnceBallsSettle()
+    public void EnemyKillsPlayer_StatsSaved_DeathScreenOnceBallsSettle()
     {
         Game.Start();
         Game.Play();
@@ -24,7 +24,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J8_ContinueAfterRewardedAd_CountsDown_ResumesWithScoreAndFieldKept()
+    public void ContinueAfterRewardedAd_CountsDown_ResumesWithScoreAndFieldKept()
     {
         Game.Start();
         Game.Play();
@@ -77,7 +77,7 @@ public class EndTests
     }
 
     [Fact]
-    public void J9_ResultsShowScoreBestAndBadge_SharesScoreAndReplay_ContinueStartsANewGame()
+    public void ResultsShowScoreBestAndBadge_SharesScoreAndReplay_ContinueStartsANewGame()
     {
         Game.Start();
         PlayerPrefs.SetInt("best_score", 2);

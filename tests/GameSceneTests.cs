@@ -17,7 +17,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J1_HintShowsScores_FirstTouchStartsPlay_MetersCountOnlyWhilePlaying()
+    public void HintShowsScores_FirstTouchStartsPlay_MetersCountOnlyWhilePlaying()
     {
         Game.Start();
         PlayerPrefs.SetInt("best_score", 7);
@@ -36,7 +36,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J2_EmptyWhileWaiting_ShortOnce_ThenRegularStagesWithRepeatedSettingsWeatherAndTeams()
+    public void EmptyWhileWaiting_ShortOnce_ThenRegularStagesWithRepeatedSettingsWeatherAndTeams()
     {
         Game.Start();
         Game.Do("wait 8");
@@ -74,7 +74,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J3_DragMovesSideways_ClampedAndFollowed_DownSwipeKicks()
+    public void DragMovesSideways_ClampedAndFollowed_DownSwipeKicks()
     {
         Game.Start();
         Game.Do("down 240 300");
@@ -116,7 +116,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J3_FreeMove_MovesToTheTouchAndKicksOnRelease_AlsoAtSmoothnessZero()
+    public void FreeMove_MovesToTheTouchAndKicksOnRelease_AlsoAtSmoothnessZero()
     {
         Game.Start(freeMove: true);
         var player = Game.Player.gameObject;
@@ -136,7 +136,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J4_KickSendsBallAhead_TimerCountsDown_NewBallComes_SpinFollowsSpeed()
+    public void KickSendsBallAhead_TimerCountsDown_NewBallComes_SpinFollowsSpeed()
     {
         Game.Start();
         Game.Play();
@@ -180,7 +180,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J5_BallInGoalScores_EffectsSorted_GoalAndBallLeave()
+    public void BallInGoalScores_EffectsSorted_GoalAndBallLeave()
     {
         Game.Start();
         Game.Play();
@@ -217,7 +217,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J6_WavesAtFreePoints_EnemiesWalkDownTurnToTargetAndLeave_BallHitKillsBoth()
+    public void WavesAtFreePoints_EnemiesWalkDownTurnToTargetAndLeave_BallHitKillsBoth()
     {
         Game.Start();
         Game.Play();
@@ -253,7 +253,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J10_PauseButtonPausesPlay_TouchResumes_AppPauseDuringPlayOnlyPauses()
+    public void PauseButtonPausesPlay_TouchResumes_AppPauseDuringPlayOnlyPauses()
     {
         Game.Start();
         Game.Do("pause");
@@ -277,7 +277,7 @@ public class GameSceneTests
     }
 
     [Fact]
-    public void J12_FansShadowFootstepsStagesLeaveAndPersistentObjectsStay()
+    public void FansShadowFootstepsStagesLeaveAndPersistentObjectsStay()
     {
         Game.Start();
         var fans = Engine.Objects.Where(g => g.name == "Fan").ToList();

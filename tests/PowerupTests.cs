@@ -11,7 +11,7 @@ public class PowerupTests
     }
 
     [Fact]
-    public void J11_FireballGoesThroughEnemies_UnstoppableSurvivesForAWhile_ConcentrationSlowsTime()
+    public void FireballGoesThroughEnemies_UnstoppableSurvivesForAWhile_ConcentrationSlowsTime()
     {
         Game.Start();
         Game.Play();

@@ -16,7 +16,7 @@ public class ProgressTests
     static Achievement[] Achievements { get { return Game.Get<Achievement[]>(GameSessionController.Instance, "localAchievements"); } }
 
     [Fact]
-    public void J13_GamesPlayedAndGoalStreaksWithTheirMaxima()
+    public void GamesPlayedAndGoalStreaksWithTheirMaxima()
     {
         Game.Start();
         foreach (var score in new[] { 8, 9, 2, 3 })
@@ -30,7 +30,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void J14_ReachedAchievementsReportedAt100AndSynced_OthersNot()
+    public void ReachedAchievementsReportedAt100AndSynced_OthersNot()
     {
         Game.Start();
         Engine.Do(() => Social.localUser.Authenticate(ok => { }));
@@ -65,7 +65,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void J15_ButtonSignsInThenShowsTheBoard_NewBestReachesItOnlyWhenSignedIn()
+    public void ButtonSignsInThenShowsTheBoard_NewBestReachesItOnlyWhenSignedIn()
     {
         Game.Start();
         Game.Finish(2);
@@ -79,7 +79,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void J16_ShopPreviewsAnUnlockedSkin_SelectingItDressesTheNextGame()
+    public void ShopPreviewsAnUnlockedSkin_SelectingItDressesTheNextGame()
     {
         Game.Start();
         PlayerStat.Goals3Row = 1;

@@ -30,7 +30,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J17_LoginLoadsUserAvatarAndFriendsByScore_SyncsBest_NewBestFromPlayReachesTheCloud()
+    public void LoginLoadsUserAvatarAndFriendsByScore_SyncsBest_NewBestFromPlayReachesTheCloud()
     {
         Game.Start();
         Assert.Contains("log: YES", Game.Do("wait 0"));
@@ -53,7 +53,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J17_LoginKeepsAHigherCloudScore_SaveScoreAndSyncOnlyRaise_LogOutClears()
+    public void LoginKeepsAHigherCloudScore_SaveScoreAndSyncOnlyRaise_LogOutClears()
     {
         Game.Start();
         var me = Connect("fb_me", 6);
@@ -82,7 +82,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void J17_GameCenterIdsGetPushes_APushReloadsFriends_InstallationsRemovedThroughTheCloud()
+    public void GameCenterIdsGetPushes_APushReloadsFriends_InstallationsRemovedThroughTheCloud()
     {
         Game.Start();
         var me = Connect("fb_me");
