@@ -19,7 +19,7 @@ public class BallController : MonoBehaviour
 	[SerializeField]
 	GameObject collisionEffect;
 
-	bool goalScored;
+	bool resultDecided;
 	
 	Animator animator;
 
@@ -37,14 +37,14 @@ public class BallController : MonoBehaviour
 		float mod = SlomoController.Instance.AffectsPlayer ? SlomoController.Instance.TimeModifier : 1;
 		animator.speed = mod;
 
-		// goalScored makes the result one-shot, so the miss sound plays once. A ball with a parent
+		// resultDecided makes the result one-shot, so the miss sound plays once. A ball with a parent
 		// is not judged.
-		if(!goalScored && transform.parent == null)
+		if(!resultDecided && transform.parent == null)
 		{
 			if(GetComponent<Rigidbody2D>().velocity.magnitude < 0.05f)
 			{
 				Instantiate(missSfx);
-				goalScored = true;
+				resultDecided = true;
 			}
 		}
 
@@ -60,27 +60,27 @@ public class BallController : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D collider)
 	{
-		if(!goalScored && transform.parent == null)
+		if(!resultDecided && transform.parent == null)
 		{
 			int layer = collider.gameObject.layer;
 
 			if(layer == LayerMask.NameToLayer("ScoreArea"))
 			{
-				goalScored = true;
+				resultDecided = true;
 			}
 		}
 	}
 
 	void OnTriggerExit2D(Collider2D collider)
 	{
-		if(!goalScored && transform.parent == null)
+		if(!resultDecided && transform.parent == null)
 		{
 			int layer = collider.gameObject.layer;
 			
 			if(layer == LayerMask.NameToLayer("Bounds"))
 			{
 				Instantiate(missSfx);
-				goalScored = true;
+				resultDecided = true;
 			}
 		}
 	}
@@ -88,10 +88,10 @@ public class BallController : MonoBehaviour
 	IEnumerator WaitForMiss(float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		if(!goalScored)
+		if(!resultDecided)
 		{
 			Instantiate(missSfx);
-			goalScored = true;
+			resultDecided = true;
 		}
 	}
 	
@@ -126,8 +126,8 @@ public class BallController : MonoBehaviour
 		if(collideWithEnemy && !isGoalKeeper)
 		{
 			//Collision effect
-			Vector3 collisiionPoint = Vector3.Lerp(transform.position, col.transform.position, 0.5f);
-			GameObject explosion = Instantiate(collisionEffect, collisiionPoint, Quaternion.identity) as GameObject;
+			Vector3 collisionPoint = Vector3.Lerp(transform.position, col.transform.position, 0.5f);
+			GameObject explosion = Instantiate(collisionEffect, collisionPoint, Quaternion.identity) as GameObject;
 			explosion.GetComponent<LayerOrderSetter>().SetSortingOrder(1000);
 			
 			//Destruct

@@ -80,22 +80,22 @@ public class EnemyController : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		int layerMask = other.gameObject.layer;
+		int layer = other.gameObject.layer;
 
 		// Only the first AI to enter is tracked until it leaves.
-		if (targetTransform == null && layerMask == LayerMask.NameToLayer ("AI")) {
+		if (targetTransform == null && layer == LayerMask.NameToLayer ("AI")) {
 			targetTransform = other.transform;
 		} 
 	}
 
 	private void OnTriggerExit2D(Collider2D other)
 	{
-		int layerMask = other.gameObject.layer;
+		int layer = other.gameObject.layer;
 
-		if (layerMask == LayerMask.NameToLayer ("AI") && other.transform == targetTransform) {
+		if (layer == LayerMask.NameToLayer ("AI") && other.transform == targetTransform) {
 			targetTransform = null;
 		}
-		else if (layerMask == LayerMask.NameToLayer ("Bounds")) {
+		else if (layer == LayerMask.NameToLayer ("Bounds")) {
 			// Deactivated first because Destroy takes effect only at the end of the frame.
 			gameObject.SetActive(false);
 			Destroy(this.gameObject);

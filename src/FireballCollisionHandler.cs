@@ -22,11 +22,11 @@ public sealed class FireballCollisionHandler : BallCollisionHandler
 
 	private void Start()
 	{
-		Rigidbody2D rivBody = GetComponent<Rigidbody2D> ();
-		defaultMass = rivBody.mass;
+		Rigidbody2D rigidbody = GetComponent<Rigidbody2D> ();
+		defaultMass = rigidbody.mass;
 		// A huge mass lets the fireball push through bodies without being deflected. The original
 		// mass is kept for Deactivate.
-		rivBody.mass = 1000000f;
+		rigidbody.mass = 1000000f;
 	}
 
 	public override void Deactivate()
@@ -42,17 +42,17 @@ public sealed class FireballCollisionHandler : BallCollisionHandler
 	public override bool HandleCollision(Collision2D collision)
 	{
 
-		Collider2D c = collision.collider;
+		Collider2D col = collision.collider;
 
-		int layerMask = c.gameObject.layer;
+		int layer = col.gameObject.layer;
 
-		if (layerMask == LayerMask.NameToLayer ("Enemies")) {
-			GameObject o = Instantiate (collisionEffect, c.transform.position, Quaternion.identity) as GameObject;
+		if (layer == LayerMask.NameToLayer ("Enemies")) {
+			GameObject effect = Instantiate (collisionEffect, col.transform.position, Quaternion.identity) as GameObject;
 			
 			// Drawn at order 1000, above the field. Weather uses 2000.
-			o.GetComponent<LayerOrderSetter>().SetSortingOrder(1000);
+			effect.GetComponent<LayerOrderSetter>().SetSortingOrder(1000);
 
-			Destroy(c.gameObject);
+			Destroy(col.gameObject);
 
 			GameSession session = GameSessionController.Instance.Session;
 			session.enemiesKilled ++;
