@@ -25,8 +25,7 @@ public sealed class AchievementShopItem : ShopItem
 	public override bool Active {
 		get {
 			// Unlocking the parent pack unlocks this skin even without the achievement.
-			bool value = ( parentPack != null && parentPack.Unlocked ) || achievement.Unlocked;
-			return value;
+			return ( parentPack != null && parentPack.Unlocked ) || achievement.Unlocked;
 		}
 	}
 

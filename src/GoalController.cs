@@ -35,7 +35,7 @@ public class GoalController : MonoBehaviour
 			
             if(goalSfx != null)
             {
-                GameObject go = Instantiate(goalSfx) as GameObject;            
+                Instantiate(goalSfx);
             }
             
             if(goalVFX != null)

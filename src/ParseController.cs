@@ -422,7 +422,6 @@ public class ParseController : MonoBehaviour
             {
                 // Could not fetch; use the latest locally cached config
                 Console.WriteLine("Failed to fetch. Using Cached Config.");
-                // If the fetch fails, the locally cached config is used.
                 config = ParseConfig.CurrentConfig;
             }
             else

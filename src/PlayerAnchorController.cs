@@ -139,8 +139,8 @@ public class PlayerAnchorController : MonoBehaviour
         
         // Measured in world units from touch start to release; a long enough downward swipe, or
         // any release with kickOnRelease, kicks along the facing direction.
-        float verticalDifference = Camera.main.ScreenToWorldPoint((Vector3)firstTouchPosition).y -
-                        Camera.main.ScreenToWorldPoint((Vector3)eventData.position).y;
+        float verticalDifference = Camera.main.ScreenToWorldPoint(firstTouchPosition).y -
+                        Camera.main.ScreenToWorldPoint(eventData.position).y;
         if(kickOnRelease || verticalDifference > kickDistance)
         {
             Vector3 kickDirection = transform.rotation * Vector3.up;

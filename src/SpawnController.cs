@@ -56,6 +56,6 @@ public class SpawnController : MonoBehaviour
     {
         int random = UnityEngine.Random.Range(0, enemies.Length);
         GameObject enemy = enemies[random];
-        GameObject.Instantiate(enemies[random], position, enemy.transform.rotation);
+        GameObject.Instantiate(enemy, position, enemy.transform.rotation);
     }
 }

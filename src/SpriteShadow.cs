@@ -27,11 +27,8 @@ public class SpriteShadow : MonoBehaviour
 
             if (ballActive)
             {
-                var position = target.position + offset;
-                var rotation = target.rotation;
-
-                transform.position = position;
-                transform.rotation = rotation;
+                transform.position = target.position + offset;
+                transform.rotation = target.rotation;
             }
 
             spriteRenderer.enabled = ballActive;

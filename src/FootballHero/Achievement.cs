@@ -56,19 +56,17 @@ namespace FootballHero
 			get {
 				// Unlocked only when the player meets every threshold at once. A threshold left at
 				// zero is always met.
-				bool value = enemiesKilled <= PlayerStat.EnemiesKilled &&
-				             gamesPlayed <= PlayerStat.GamesPlayed &&
-				             travelMetersTotal <= PlayerStat.TravelMetersTotal &&
-				             travelMeters <= PlayerStat.TravelMeters &&
-				             scoreTotal <= PlayerStat.ScoreTotal &&
-				             bestScore <= PlayerStat.BestScore &&
-				             goals3InARow <= PlayerStat.Goals3Row &&
-				             goals7InARow <= PlayerStat.Goals7Row &&
-				             goals15InARow <= PlayerStat.Goals15Row &&
-				             goals20InARow <= PlayerStat.Goals20Row &&
-				             goals30InARow <= PlayerStat.Goals30Row;
-				return value;
-			
+				return enemiesKilled <= PlayerStat.EnemiesKilled &&
+				       gamesPlayed <= PlayerStat.GamesPlayed &&
+				       travelMetersTotal <= PlayerStat.TravelMetersTotal &&
+				       travelMeters <= PlayerStat.TravelMeters &&
+				       scoreTotal <= PlayerStat.ScoreTotal &&
+				       bestScore <= PlayerStat.BestScore &&
+				       goals3InARow <= PlayerStat.Goals3Row &&
+				       goals7InARow <= PlayerStat.Goals7Row &&
+				       goals15InARow <= PlayerStat.Goals15Row &&
+				       goals20InARow <= PlayerStat.Goals20Row &&
+				       goals30InARow <= PlayerStat.Goals30Row;
 			}
 		}
 
