@@ -1,19 +1,16 @@
 using System;
-using System.Collections.Generic;
 using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
-/// Persistent singleton holding Facebook profile pictures by Facebook id: the user's own and, in
-/// links, the ids of the friends whose pictures were loaded.
+/// Persistent singleton that loads Facebook profile pictures: the user's own and, in links, the ids
+/// of the friends whose pictures were loaded.
 /// </summary>
 public class Avatars : MonoBehaviour
 {
 	public static Avatars Instance;
 
 	public string[] links = new string[0];
-
-	private readonly Dictionary<string, Texture2D> pictures = new Dictionary<string, Texture2D>();
 
 	void Awake()
 	{
@@ -40,9 +37,6 @@ public class Avatars : MonoBehaviour
 	public void LoadUserImage(string facebookID, Action<Texture2D> done)
 	{
 		FB.API ("/" + facebookID + "/picture?type=square", HttpMethod.GET, delegate (IGraphResult result) {
-			if (result.Texture != null) {
-				pictures[facebookID] = result.Texture;
-			}
 			if (done != null) {
 				done (result.Texture);
 			}

@@ -33,7 +33,7 @@ public class GameController : MonoBehaviour
 	{
 		get
 		{
-			return Time.time;
+			return CurrentTime;
 		}
 	}
 

@@ -55,8 +55,8 @@ public sealed class UnstopableCollisionHandler : PlayerCollisionHandler
 		bool isEnemy = other.layer == LayerMask.NameToLayer ("Enemies");
 
 		if (isEnemy || (other.layer == LayerMask.NameToLayer ("Obstacles") && other.tag == "CollisionNotSafe")) {
-			GameObject o = Instantiate (collisionEffect, other.transform.position, Quaternion.identity) as GameObject;
-			o.GetComponent<LayerOrderSetter>().SetSortingOrder(1000);
+			GameObject effect = Instantiate (collisionEffect, other.transform.position, Quaternion.identity) as GameObject;
+			effect.GetComponent<LayerOrderSetter>().SetSortingOrder(1000);
 
 			Instantiate (sfx);
 
